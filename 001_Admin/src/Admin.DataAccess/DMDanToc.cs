@@ -1,6 +1,4 @@
 using System.Data;
-using LibraryApp.Utils;
-using OTHBacSi.Business.Other;
 namespace DataAccessV2
 {
     public class DMDanToc : IEntity

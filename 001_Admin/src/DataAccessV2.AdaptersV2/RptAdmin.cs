@@ -6,7 +6,6 @@ using OTH.Common;
 using Npgsql;
 using NpgsqlTypes;
 using OTH.ClsPostgres;
-using OTH.ClsFirebirds;
 using OTH.Entity;
 
 namespace DataAccessV2.AdaptersV2

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Data;
-using OTHER;
 
 namespace DataAccessV2
 {
@@ -566,14 +565,14 @@ namespace DataAccessV2
 	{
 		private string _MaKQ = "";
 		private string _TenKQ = "";
-		private string _Ma_Quadero = "";
+		private string _Ma_Medisoft = "";
 		private int _TinhTrang = 0;
 
 		public string MaKQ { get { return _MaKQ; } set { _MaKQ = value; } }
 
 		public string TenKQ { get { return _TenKQ; } set { _TenKQ = value; } }
 
-		public string Ma_Quadero { get { return _Ma_Quadero; } set { _Ma_Quadero = value; } }
+		public string Ma_Medisoft { get { return _Ma_Medisoft; } set { _Ma_Medisoft = value; } }
 
 		public int TinhTrang { get { return _TinhTrang; } set { _TinhTrang = value; } }
 
@@ -612,7 +611,7 @@ namespace DataAccessV2
 				if (_drChinh != null)
 				{
 					Noidung = Noidung + Ctrl.Other.GetDiff(_drChinh["tenkq"].ToString(), _TenKQ, "Tên kết quả");
-					Noidung = Noidung + Ctrl.Other.GetDiff(_drChinh["ma_quadero"].ToString(), _Ma_Quadero, "Mã quadero");
+					Noidung = Noidung + Ctrl.Other.GetDiff(_drChinh["ma_medisoft"].ToString(), _Ma_Medisoft, "Mã quadero");
 					Noidung = Noidung + Ctrl.Other.GetDiff(_drChinh["tentinhtrang"].ToString(), StrTinhTrang, "Tình trạng");
 				}
 

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using OTHBacSi.Business.Other;
 namespace DataAccessV2
 {
     public class DMKhoa : IEntity

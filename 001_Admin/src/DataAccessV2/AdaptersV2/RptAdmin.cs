@@ -7,8 +7,6 @@ using LibraryApp;
 using Npgsql;
 using NpgsqlTypes;
 using System.Windows.Forms;
-using PELBETOR.Entity;
-using PELBETOR;
 
 namespace DataAccessV2.AdaptersV2
 {

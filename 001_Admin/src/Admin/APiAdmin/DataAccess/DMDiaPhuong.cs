@@ -18,7 +18,7 @@ namespace DataAccessV2
         private string _Xa_Ma_lienthong = "";
 
         private string _VietTat = "";
-        private string _Ma_Quadero = "";
+        private string _Ma_Medisoft = "";
 
         private string _MaHuyenLoad = "";
         private string _MaTinhLoad = "";
@@ -38,7 +38,7 @@ namespace DataAccessV2
 
         public string VietTat { get => _VietTat; set => _VietTat = value; }
 
-        public string Ma_Quadero { get => _Ma_Quadero; set => _Ma_Quadero = value; }
+        public string Ma_Medisoft { get => _Ma_Medisoft; set => _Ma_Medisoft = value; }
 
         public string MaHuyenLoad { get => _MaHuyenLoad; set => _MaHuyenLoad = value; }
         public string MaTinhLoad { get => _MaTinhLoad; set => _MaTinhLoad = value; }
@@ -60,7 +60,7 @@ namespace DataAccessV2
                     d += Other.GetDiff(_drChinh["tentinh"]?.ToString() ?? "", _TenTinh, "Tên tỉnh");
                     d += Other.GetDiff(_drChinh["tenhuyen"]?.ToString() ?? "", _TenHuyen, "Tên huyện"); 
                     d += Other.GetDiff(_drChinh["viettat"]?.ToString() ?? "", _VietTat, "Viết tắt");
-                    d += Other.GetDiff(_drChinh["ma_quadero"]?.ToString() ?? "", _Ma_Quadero, "Mã Quadero");
+                    d += Other.GetDiff(_drChinh["ma_medisoft"]?.ToString() ?? "", _Ma_Medisoft, "Mã Quadero");
                     d += Other.GetDiff(_drChinh["ma_lienthong"]?.ToString() ?? "", _Xa_Ma_lienthong, "Mã liên thông"); 
                 }
                 return d;

@@ -28,7 +28,7 @@ namespace DataAccessV2
         private decimal _BHYT = 0;
         private string _TenBHYT = "";
 
-        private string _Ma_Quadero = "";
+        private string _Ma_Medisoft = "";
         private string _MaCLS = "";
         private string _TenCLS = "";
         #endregion
@@ -46,7 +46,7 @@ namespace DataAccessV2
         public decimal BHYT { get => _BHYT; set => _BHYT = value; }
         public string TenBHYT { get => _TenBHYT; set => _TenBHYT = value; }
 
-        public string Ma_Quadero { get => _Ma_Quadero; set => _Ma_Quadero = value; }
+        public string Ma_Medisoft { get => _Ma_Medisoft; set => _Ma_Medisoft = value; }
         public string MaCLS { get => _MaCLS; set => _MaCLS = value; }
         public string TenCLS { get => _TenCLS; set => _TenCLS = value; }
 
@@ -74,7 +74,7 @@ namespace DataAccessV2
                 {
                     d += Other.GetDiff(_drChinh["tendt"]?.ToString() ?? "", _TenDT, "Tên đối tượng"); 
                     d += Other.GetDiff(_drChinh["tenbhyt"]?.ToString() ?? "", _TenBHYT, "Loại"); 
-                    d += Other.GetDiff(_drChinh["ma_quadero"]?.ToString() ?? "", _Ma_Quadero, "Mã Quadero");
+                    d += Other.GetDiff(_drChinh["ma_medisoft"]?.ToString() ?? "", _Ma_Medisoft, "Mã Quadero");
                     d += Other.GetDiff(_drChinh["cothe"]?.ToString() ?? "", StrCoThe, "Có thẻ");
                     d += Other.GetDiff(_drChinh["macls"]?.ToString() ?? "", _MaCLS, "Mã CLS");
                     d += Other.GetDiff(_drChinh["tencls"]?.ToString() ?? "", _TenCLS, "Tên CLS");

@@ -8,7 +8,7 @@ using Npgsql;
 
 namespace DataAccessV2.AdaptersV2
 {
-	public class RptAdmin
+	public partial class RptAdmin
 	{
 		NpgsqlCommand cmd;
 		NpgsqlDataAdapter da;

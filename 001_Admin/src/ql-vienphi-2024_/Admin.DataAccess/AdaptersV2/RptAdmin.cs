@@ -7,7 +7,6 @@
 using System;
 using System.Data;
 using System.Linq.Expressions;
-using DataAccessV2.InterfacesV2;
 using Npgsql;
 using NpgsqlTypes;
 using OTH;
@@ -16,17 +15,9 @@ using OTH.Common;
 
 namespace DataAccessV2.AdaptersV2
 {
-    public class RptAdmin 
+    public partial class RptAdmin 
     {
         
-        NpgsqlCommand cmd;
-        NpgsqlDataAdapter da;
-        NpgsqlTransaction trans;
-        DataTable dt;
-        DataSet ds;
-        string sql;
-        NpgsqlConnection conn;
-        DataAccessV2.RptAdmin rptAdmin;
 
         #region DMHUYEN
 

@@ -1,10 +1,6 @@
 using System;
 using Npgsql;
 using NpgsqlTypes;
-using System.Windows;
-using DataAccessV2.EntityV2;
-using OTHStand;
-using OTHStand.Security.Cryptographies;
 
 namespace DataAccessV2.AdaptersV2
 {

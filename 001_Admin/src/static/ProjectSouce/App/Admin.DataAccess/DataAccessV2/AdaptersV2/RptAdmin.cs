@@ -1,6 +1,3 @@
-using TorbeTix.Library;
-using TorbeTix.DataLib;
-using TorbeTix.Entity;
 using Npgsql;
 using System;
 using System.Data;

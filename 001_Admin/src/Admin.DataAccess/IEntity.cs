@@ -1,0 +1,6 @@
+namespace DataAccessV2
+{
+    public interface IEntity
+    {
+    }
+}
