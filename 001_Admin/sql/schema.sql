@@ -41,8 +41,107 @@ CREATE TABLE current.dmdantoc (
 );
 
 CREATE TABLE current.dmnhanvien (
-    manv      varchar PRIMARY KEY,
-    holot     varchar,
-    ten       varchar,
-    taikhoan  varchar
+    manv         varchar PRIMARY KEY,
+    manvnb       varchar,
+    holot        varchar,
+    ten          varchar,
+    taikhoan     varchar,
+    matkhau      varchar,
+    diachi       varchar,
+    dienthoainb  varchar,
+    mobile       varchar,
+    dienthoair   varchar,
+    email        varchar,
+    chuky        bytea,
+    loai         varchar,
+    macv         varchar,
+    matd         varchar,
+    mack         varchar,
+    madv         varchar,
+    icd          varchar,
+    trangthai    varchar,
+    duockham     varchar,
+    gioitinh     numeric,
+    ma_medisoft  varchar
+);
+
+CREATE TABLE current.mknhanvien (
+    manv        varchar,
+    ngaychange  timestamp,
+    matkhau     varchar
+);
+
+CREATE TABLE current.dmloainv (
+    loai      varchar PRIMARY KEY,
+    diengiai  varchar
+);
+
+CREATE TABLE current.dmchucvu (
+    macv   varchar PRIMARY KEY,
+    tencv  varchar
+);
+
+CREATE TABLE current.dmtrinhdo (
+    matd   varchar PRIMARY KEY,
+    tentd  varchar
+);
+
+CREATE TABLE current.dmchuyenkhoa (
+    mack   varchar PRIMARY KEY,
+    tenck  varchar
+);
+
+CREATE TABLE current.dmtrangthai (
+    trangthai  varchar PRIMARY KEY,
+    diengiai   varchar
+);
+
+CREATE TABLE current.dmdonvi (
+    madv    varchar PRIMARY KEY,
+    tendv   varchar,
+    loaidv  numeric
+);
+
+CREATE TABLE current.dmmaytinh (
+    tenmay     varchar PRIMARY KEY,
+    diengiai   varchar,
+    madv       varchar,
+    trangthai  numeric
+);
+
+CREATE TABLE current.cauhinhmay (
+    tenmay    varchar,
+    tenmayw   varchar,
+    module    varchar,
+    phienban  varchar
+);
+
+CREATE TABLE current.dmnhomnd (
+    manhom    integer PRIMARY KEY,
+    tennhom   varchar,
+    diengiai  varchar,
+    admin     boolean,
+    hrm       integer
+);
+
+CREATE TABLE current.psndnhom (
+    taikhoan  varchar,
+    manhom    integer
+);
+
+CREATE TABLE current.chucnang (
+    chucnang  varchar PRIMARY KEY,
+    diengiai  varchar
+);
+
+CREATE TABLE current.psquyennhom (
+    manhom       integer,
+    chucnang     varchar,
+    xem          boolean,
+    nhap         boolean,
+    xuat         boolean,
+    xoa          boolean,
+    chinh        boolean,
+    admin        boolean,
+    fullcontrol  boolean
 );

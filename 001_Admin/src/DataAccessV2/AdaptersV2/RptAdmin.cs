@@ -446,6 +446,7 @@ namespace DataAccessV2.AdaptersV2
             sql += " UPDATE        current.dmnhanvien ";
             sql += " SET           holot = :holot, ";
             sql += "               ten = :ten, ";
+            sql += "               taikhoan = :taikhoan, ";
             sql += "               diachi = :diachi, ";
             sql += "               dienthoainb = :dienthoainb, ";
             sql += "               mobile = :mobile, ";
@@ -507,7 +508,7 @@ namespace DataAccessV2.AdaptersV2
             cmd.Parameters.Add("trangthai", NpgsqlDbType.Varchar).Value = rptAdmin.DMNhanVien.TrangThai;
             cmd.Parameters.AddWithValue("chuky", rptAdmin.DMNhanVien.ChuKy);
             cmd.Parameters.Add("duockham", NpgsqlDbType.Varchar).Value = rptAdmin.DMNhanVien.DuocKham;
-            cmd.Parameters.Add("gioitinh", NpgsqlDbType.Boolean).Value = rptAdmin.DMNhanVien.GioiTinh;
+            cmd.Parameters.Add("gioitinh", NpgsqlDbType.Numeric).Value = rptAdmin.DMNhanVien.GioiTinh;
             cmd.Parameters.Add("manvnb", NpgsqlDbType.Varchar).Value = rptAdmin.DMNhanVien.MaNVNB;
 
             cmd.Parameters.Add("manv", NpgsqlDbType.Varchar).Value = rptAdmin.DMNhanVien.MaNV;
