@@ -145,3 +145,81 @@ CREATE TABLE current.psquyennhom (
     admin        boolean,
     fullcontrol  boolean
 );
+
+CREATE TABLE current.dmtinh (
+    matinh        varchar PRIMARY KEY,
+    tentinh       varchar,
+    ma_lienthong  varchar
+);
+
+CREATE TABLE current.dmhuyen (
+    mahuyen       varchar PRIMARY KEY,
+    tenhuyen      varchar,
+    matinh        varchar,
+    ma_lienthong  varchar
+);
+
+CREATE TABLE current.dmxa (
+    maxa          varchar PRIMARY KEY,
+    tenxa         varchar,
+    viettat       varchar,
+    mahuyen       varchar,
+    ma_medisoft   varchar,
+    ma_lienthong  varchar
+);
+
+CREATE TABLE current.dmsoyt (
+    masyt      varchar PRIMARY KEY,
+    tensyt     varchar,
+    diachi     varchar,
+    dienthoai  varchar,
+    fax        varchar,
+    email      varchar,
+    website    varchar
+);
+
+CREATE TABLE current.dmloaibv (
+    maloai   varchar PRIMARY KEY,
+    tenloai  varchar
+);
+
+CREATE TABLE current.dmbenhvien (
+    mabv        varchar PRIMARY KEY,
+    tenbv       varchar,
+    diachi      varchar,
+    dienthoai   varchar,
+    email       varchar,
+    website     varchar,
+    masyt       varchar,
+    maloai      varchar,
+    matinh      varchar,
+    hang        varchar,
+    fax         varchar,
+    bhyt        numeric,
+    chuyenvien  numeric,
+    tuyencmkt   numeric,
+    cskcb       numeric,
+    cungtuyen   numeric,
+    mahuyen     varchar,
+    xoa         numeric
+);
+
+CREATE TABLE current.dmbenhnhan (
+    mabn      varchar PRIMARY KEY,
+    holot     varchar,
+    ten       varchar,
+    gioitinh  numeric,
+    diachi    varchar,
+    ngaysinh  date
+);
+
+CREATE TABLE current.dmthebhyt (
+    mabn    varchar,
+    mathe   varchar,
+    ngaybd  date,
+    ngaykt  date,
+    mabvdk  varchar REFERENCES current.dmbenhvien (mabv),
+    macc    varchar,
+    khoa    numeric,
+    themoi  numeric
+);
