@@ -97,9 +97,69 @@ CREATE TABLE current.dmtrangthai (
 );
 
 CREATE TABLE current.dmdonvi (
-    madv    varchar PRIMARY KEY,
-    tendv   varchar,
-    loaidv  numeric
+    madv           varchar PRIMARY KEY,
+    tendv          varchar,
+    diachi         varchar,
+    dienthoai      varchar,
+    loaidv         numeric,
+    khoaduoc       numeric,
+    dieutri        varchar,
+    vietngan       varchar,
+    cc             numeric,
+    khocp          varchar,
+    khuvucdacbiet  numeric,
+    dichvu         numeric,
+    dvyc           numeric,
+    stt_hrm        numeric,
+    madvcha        varchar,
+    ma_medisoft    varchar,
+    xoa            numeric
+);
+
+CREATE TABLE current.dmdonvicha (
+    madvcha   varchar PRIMARY KEY,
+    tendvcha  varchar,
+    stt_hrm   numeric
+);
+
+CREATE TABLE current.dmkhocp (
+    khocp     varchar PRIMARY KEY,
+    diengiai  varchar,
+    noitru    numeric,
+    dongy     numeric,
+    khocpc    varchar,
+    loai      numeric,
+    khoaduoc  numeric
+);
+
+CREATE TABLE current.dmkhuvuc (
+    makv   varchar PRIMARY KEY,
+    tenkv  varchar,
+    loai   integer
+);
+
+CREATE TABLE current.dmphong (
+    maphong         varchar PRIMARY KEY,
+    tenphong        varchar,
+    madv            varchar,
+    succhuant       numeric,
+    noingoai        numeric,
+    dichvu          numeric,
+    capcuu          numeric,
+    sophong         numeric,
+    loaphat         numeric,
+    thannhantao     numeric,
+    xoa             numeric,
+    makv            varchar,
+    sophutthuchien  integer
+);
+
+CREATE TABLE current.psphanluong (
+    maphong          varchar,
+    ngaylamviec      date,
+    thoigianbatdau   timestamp,
+    thoigianketthuc  timestamp,
+    trangthai        numeric
 );
 
 CREATE TABLE current.dmmaytinh (
