@@ -283,3 +283,64 @@ CREATE TABLE current.dmthebhyt (
     khoa    numeric,
     themoi  numeric
 );
+
+CREATE TABLE current.dmcongviecphauthuat (
+    macongviec   varchar PRIMARY KEY,
+    diengiai     varchar,
+    tencongviec  varchar
+);
+
+CREATE TABLE current.dmkhocls (
+    kho       varchar PRIMARY KEY,
+    diengiai  varchar
+);
+
+CREATE TABLE current.dmloaicls (
+    maloai               varchar PRIMARY KEY,
+    tenloai              varchar,
+    kho                  varchar,
+    ma_nhom_cv2348       varchar,
+    sophutthuchienylenh  numeric,
+    sophuttraketqua      numeric
+);
+
+CREATE TABLE current.mahoack917 (
+    mack   varchar PRIMARY KEY,
+    tenck  varchar,
+    kho    varchar
+);
+
+CREATE TABLE current.dmplbenh (
+    mapl    varchar PRIMARY KEY,
+    tenpl   varchar,
+    mack    varchar,
+    sudung  numeric
+);
+
+CREATE TABLE current.dmcls (
+    macls   varchar PRIMARY KEY,
+    tencls  varchar,
+    stt     numeric,
+    maloai  varchar,
+    macha   varchar,
+    sudung  numeric
+);
+
+CREATE TABLE current.dmbo (
+    mabo   varchar PRIMARY KEY,
+    tenbo  varchar
+);
+
+CREATE TABLE current.bocls (
+    mabo     varchar,
+    macls    varchar,
+    thutu    numeric,
+    soluong  numeric
+);
+
+CREATE TABLE current.dmketqua (
+    makq         varchar PRIMARY KEY,
+    tenkq        varchar,
+    tinhtrang    numeric,
+    ma_medisoft  varchar
+);

@@ -26,7 +26,7 @@ namespace DataAccessV2.AdaptersV2
             cmd.Parameters.Add("tenpl", NpgsqlTypes.NpgsqlDbType.Varchar).Value = rptAdmin.DMPLBenh.TenPL;
             if (rptAdmin.DMPLBenh.MaCK != "")
 				 cmd.Parameters.Add("mack", NpgsqlTypes.NpgsqlDbType.Varchar).Value = rptAdmin.DMPLBenh.MaCK;
-            else cmd.Parameters.Add("mack", NpgsqlTypes.NpgsqlDbType.Varchar).Value = null;
+            else cmd.Parameters.Add("mack", NpgsqlTypes.NpgsqlDbType.Varchar).Value = DBNull.Value;
             try
             {
                 cmd.ExecuteScalar();
@@ -127,7 +127,7 @@ namespace DataAccessV2.AdaptersV2
             cmd.Parameters.Add("tenpl", NpgsqlTypes.NpgsqlDbType.Varchar).Value = rptAdmin.DMPLBenh.TenPL;
             if (rptAdmin.DMPLBenh.MaCK != "")
 				cmd.Parameters.Add("mack", NpgsqlTypes.NpgsqlDbType.Varchar).Value = rptAdmin.DMPLBenh.MaCK;
-            else cmd.Parameters.Add("mack", NpgsqlTypes.NpgsqlDbType.Varchar).Value = null;
+            else cmd.Parameters.Add("mack", NpgsqlTypes.NpgsqlDbType.Varchar).Value = DBNull.Value;
             try
             {
                 cmd.ExecuteScalar();
@@ -149,7 +149,7 @@ namespace DataAccessV2.AdaptersV2
             sql += " WHERE         maloai = :maloai ";
 
             //Nhật ký thao tác
-            rptAdmin.rptCondition.TacVuNK = "Xóa dân tộc";
+            rptAdmin.rptCondition.TacVuNK = "Xóa loại cận lâm sàng";
             rptAdmin.rptCondition.NoiDungNK = "[" + rptAdmin.DMLoaiCLS.MaLoai + "]" + rptAdmin.DMLoaiCLS.TenLoai;
             sql += rptAdmin.rptCondition.GetSQLNhatKy;
 
