@@ -344,3 +344,45 @@ CREATE TABLE current.dmketqua (
     tinhtrang    numeric,
     ma_medisoft  varchar
 );
+
+CREATE TABLE current.dmphanicd (
+    maphan   varchar PRIMARY KEY,
+    tenphan  varchar
+);
+
+CREATE TABLE current.dmnhomicd (
+    manhom   varchar PRIMARY KEY,
+    tennhom  varchar,
+    maphan   varchar
+);
+
+CREATE TABLE current.dmicd (
+    maicd     varchar PRIMARY KEY,
+    tenviet   varchar,
+    tenanh    varchar,
+    tenrieng  varchar,
+    manhom    varchar,
+    mapl      varchar,
+    ma15      numeric,
+    xoa       numeric
+);
+
+CREATE TABLE current.icdchuyenkhoa (
+    maicd     varchar REFERENCES current.dmicd (maicd),
+    tenviet   varchar,
+    tenanh    varchar,
+    tenrieng  varchar,
+    madv      varchar,
+    maphong   varchar,
+    mapl      varchar
+);
+
+CREATE TABLE current.icdbacsi (
+    maicd     varchar,
+    tenviet   varchar,
+    tenanh    varchar,
+    tenrieng  varchar,
+    manv      varchar,
+    mapl      varchar,
+    stt       numeric
+);

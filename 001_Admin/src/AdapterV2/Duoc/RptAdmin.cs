@@ -304,7 +304,7 @@ namespace DataAccessV2.AdaptersV2
                 try
                 {
                     sql = " ";
-                    sql += " UPDATE    current.dmicd  SET xoa = 0 ";
+                    sql += " UPDATE    current.dmicd  SET xoa = 1 ";
                     sql += " WHERE     upper(maicd) = upper(:maicd) ";
 
                     //Chuỗi nhật ký
@@ -314,6 +314,7 @@ namespace DataAccessV2.AdaptersV2
 
                     cmd = new NpgsqlCommand(sql, conn);
                     cmd.Parameters.Add("maicd", NpgsqlDbType.Varchar).Value = rptAdmin.DMICD.MaICD;
+                    cmd.ExecuteScalar();
                 }
                 catch (Exception ex)
                 {
