@@ -318,12 +318,18 @@ CREATE TABLE current.dmplbenh (
 );
 
 CREATE TABLE current.dmcls (
-    macls   varchar PRIMARY KEY,
-    tencls  varchar,
-    stt     numeric,
-    maloai  varchar,
-    macha   varchar,
-    sudung  numeric
+    macls     varchar PRIMARY KEY,
+    tencls    varchar,
+    stt       numeric,
+    maloai    varchar,
+    macha     varchar,
+    sudung    numeric,
+    giabh     numeric,
+    giadan    numeric,
+    giabh03   numeric,
+    giadan03  numeric,
+    giabh07   numeric,
+    giadan07  numeric
 );
 
 CREATE TABLE current.dmbo (
@@ -385,4 +391,45 @@ CREATE TABLE current.icdbacsi (
     manv      varchar,
     mapl      varchar,
     stt       numeric
+);
+
+CREATE TABLE current.dmdoituong (
+    madt            varchar PRIMARY KEY,
+    tendt           varchar,
+    tienck          numeric,
+    tienckdv        numeric,
+    tienskb         numeric,
+    cothe           numeric,
+    bhyt            numeric,
+    ma_medisoft     varchar,
+    macls           varchar,
+    kttck           numeric,
+    ktdongchitra01  numeric,
+    sdnguonkhac     numeric,
+    xoa             numeric
+);
+
+CREATE TABLE current.dmdoituongkhocp (
+    khocp   varchar,
+    madt    varchar,
+    noitru  numeric
+);
+
+CREATE TABLE current.dmchucai (
+    macc              varchar,
+    tencc             varchar,
+    madt              varchar REFERENCES current.dmdoituong (madt),
+    ptthu             numeric,
+    tienthu           numeric,
+    moi               numeric,
+    maql              varchar,
+    uutien            numeric,
+    vanchuyen         numeric,
+    pthotro           numeric,
+    sotltt_ktc        numeric,
+    macdinh           numeric,
+    songay            numeric,
+    ptngansach        numeric,
+    thatthuchenhlech  numeric,
+    ngaygiahan        date
 );

@@ -387,7 +387,7 @@ namespace DataAccessV2.AdaptersV2
             cmd.Parameters.Add("macdinh", NpgsqlTypes.NpgsqlDbType.Numeric).Value = rptAdmin.DMChuCai.MacDinh;
             cmd.Parameters.Add("songay", NpgsqlTypes.NpgsqlDbType.Numeric).Value = rptAdmin.DMChuCai.SoNgay;
             cmd.Parameters.Add(O2.OfName(currentObj.dmchucai, x => x.thatthuchenhlech), NpgsqlTypes.NpgsqlDbType.Numeric).Value = rptAdmin.DMChuCai.ThatThuChenhLech;
-            cmd.Parameters.Add(O2.OfName(currentObj.dmchucai, x => x.ngaygiahan), NpgsqlTypes.NpgsqlDbType.Date).Value = rptAdmin.DMChuCai.NgayGiaHan;
+            cmd.Parameters.Add(O2.OfName(currentObj.dmchucai, x => x.ngaygiahan), NpgsqlTypes.NpgsqlDbType.Date).Value = (object)rptAdmin.DMChuCai.NgayGiaHan ?? DBNull.Value;
             try
             {
                 cmd.ExecuteScalar();

@@ -57,7 +57,7 @@ namespace DataAccessV2.AdaptersV2
             cmd.Parameters.Add("maqlthaotac", NpgsqlDbType.Varchar).Value = rptAdmin.DMChuCai.MaQLThaoTac;            
             cmd.Parameters.Add("songay", NpgsqlDbType.Numeric).Value = rptAdmin.DMChuCai.SoNgay;
             cmd.Parameters.Add(O2.OfName(currentObj.dmchucai, x => x.thatthuchenhlech), NpgsqlDbType.Numeric).Value = rptAdmin.DMChuCai.ThatThuChenhLech;
-            cmd.Parameters.Add(O2.OfName(currentObj.dmchucai, x => x.ngaygiahan), NpgsqlDbType.Date).Value = rptAdmin.DMChuCai.NgayGiaHan;
+            cmd.Parameters.Add(O2.OfName(currentObj.dmchucai, x => x.ngaygiahan), NpgsqlDbType.Date).Value = (object)rptAdmin.DMChuCai.NgayGiaHan ?? DBNull.Value;
             try
             {
                 cmd.ExecuteScalar();
@@ -78,8 +78,8 @@ namespace DataAccessV2.AdaptersV2
             sql += "       AND     maql = :maql ";
             rptAdmin.rptCondition.TacVuNK = "Xóa danh mục chữ cái";
             rptAdmin.rptCondition.NoiDungNK = "Tên chữ cái [" + rptAdmin.DMChuCai.MaCC + "] " + rptAdmin.DMChuCai.TenCC;
-            rptAdmin.rptCondition.NoiDungNK = ". " + rptAdmin.DMChuCai.StrTheMoi;
-            rptAdmin.rptCondition.NoiDungNK = ". Mã quyền lợi [" + rptAdmin.DMChuCai.MaQL + "]";
+            rptAdmin.rptCondition.NoiDungNK += ". " + rptAdmin.DMChuCai.StrTheMoi;
+            rptAdmin.rptCondition.NoiDungNK += ". Mã quyền lợi [" + rptAdmin.DMChuCai.MaQL + "]";
             sql += rptAdmin.rptCondition.GetSQLNhatKy;
             cmd = new NpgsqlCommand(sql, conn);
             cmd.Parameters.Add("macc", NpgsqlDbType.Varchar).Value = rptAdmin.DMChuCai.MaCC;
