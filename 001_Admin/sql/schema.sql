@@ -433,3 +433,39 @@ CREATE TABLE current.dmchucai (
     thatthuchenhlech  numeric,
     ngaygiahan        date
 );
+
+CREATE TABLE current.thangkt (
+    thangkt    varchar,
+    namkt      varchar,
+    thang      varchar,
+    ngaybd     date,
+    ngaykt     date,
+    ngaygiobd  timestamp,
+    ngaygiokt  timestamp,
+    dakhoa     boolean,
+    ketchuyen  boolean,
+    ghichu     varchar
+);
+
+CREATE TABLE current.ngaylv (
+    ngay    date,
+    dakhoa  boolean,
+    thang   varchar
+);
+
+CREATE TABLE current.pshdxn (
+    ngayhd   timestamp,
+    thangkt  varchar,
+    namkt    varchar,
+    xoa      numeric
+);
+
+-- Record counters: opening a month only clears them.
+CREATE TABLE current.sokb ();
+CREATE TABLE current.sobn ();
+CREATE TABLE current.soba ();
+CREATE TABLE current.sobangoai ();
+CREATE TABLE current.soluutru ();
+CREATE TABLE current.soluutrungoai ();
+CREATE TABLE current.socv ();
+CREATE TABLE current.socs ();
