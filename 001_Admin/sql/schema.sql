@@ -469,3 +469,72 @@ CREATE TABLE current.soluutru ();
 CREATE TABLE current.soluutrungoai ();
 CREATE TABLE current.socv ();
 CREATE TABLE current.socs ();
+
+CREATE TABLE current.thuchi (
+    mabn        varchar,
+    makb        varchar,
+    soct        varchar,
+    ngayct      timestamp,
+    lydo        varchar,
+    nguoigiao   varchar,
+    thucthu     numeric,
+    dain        numeric,
+    sobl        varchar,
+    quyen       varchar,
+    khct        varchar,
+    loai        varchar,
+    thangkt     varchar,
+    namkt       varchar,
+    khct_hddt   varchar,
+    quyen_hddt  varchar,
+    sobl_hddt   varchar,
+    xoa         numeric
+);
+
+CREATE TABLE current.dmloaixn (
+    loaixn    varchar PRIMARY KEY,
+    diengiai  varchar
+);
+
+CREATE TABLE current.chungtu (
+    madv       varchar,
+    makh       varchar,
+    sohd       varchar,
+    ngayhd     timestamp,
+    thanhtien  numeric,
+    taikhoan   varchar,
+    loaixn     varchar,
+    mabn       varchar,
+    khochan    varchar,
+    khole      varchar,
+    thangkt    varchar,
+    namkt      varchar,
+    noitru     numeric,
+    toatutruc  numeric,
+    nhanct     numeric,
+    dain       numeric,
+    xoa        numeric
+);
+
+CREATE TABLE current.khambenh (
+    mabn  varchar,
+    makb  varchar,
+    dain  numeric,
+    xoa   numeric
+);
+
+CREATE TABLE current.psdangky (
+    mabn     varchar,
+    makb     varchar,
+    tuoi     numeric,
+    dvttuoi  numeric,
+    xoa      numeric
+);
+
+CREATE TABLE current.chidinhcls (
+    mabn    varchar,
+    makb    varchar,
+    noitru  numeric,
+    dain    numeric,
+    xoa     numeric
+);

@@ -174,7 +174,7 @@ namespace DataAccessV2.AdaptersV2
             {
                 sql += "           (nk.module = '5' OR nk.module = 'MIRORIA.Hospital Laboratory')";
             }
-            else if (rptAdmin.NKHeThong.Module == NKHeThong.v_Module.Laboratory)
+            else if (rptAdmin.NKHeThong.Module == NKHeThong.v_Module.Diagnose)
             {
                 sql += "           (nk.module = '6' OR nk.module = 'MIRORIA.Hospital Diagnose')";
             }
@@ -231,7 +231,7 @@ namespace DataAccessV2.AdaptersV2
                 sql += "   )";
             }
 
-            sql += " order by ngaygio desc ";
+            sql += " order by ngaygiothuc desc ";
 
             cmd = new NpgsqlCommand(sql, conn);
             cmd.Parameters.Add(new NpgsqlParameter("ngaybd", NpgsqlTypes.NpgsqlDbType.Date)).Value = rptAdmin.rptCondition.NgayBD;
@@ -420,7 +420,7 @@ namespace DataAccessV2.AdaptersV2
 
             sql = "";
             sql += " UPDATE  current.thuchi ";
-            sql += @" SET     ngayct = " + PostgreSQLConvert.toCompareTimeStamp(Convert.ToDateTime(dr["ngayct_string"])) + @" ";
+            sql += @" SET     ngayct = " + PostgreSQLConvert.toCompareTimeStamp(dtString) + @" ";
             bool bDoiThang = false;
             if (sThangKT != "" && sThangKT.Contains("/"))
             {

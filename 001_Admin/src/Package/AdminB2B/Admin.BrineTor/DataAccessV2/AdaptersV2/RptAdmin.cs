@@ -152,7 +152,7 @@ namespace DataAccessV2.AdaptersV2
             sql += " where lower(tents) in ('khobhytbanle','khongintoattnt','toathuochc',";
             sql += "       'maubhyt.nguoiphat','maubhyt.ketoanvp','maubhyt.duyetbhyt','maubhyt.giamdoc',";
             sql += "       'maubhyt.yta','khongintructieppt','khongintructiep38bv','khongcotenbs38bv',";
-            sql += "       'toathuocA5','khongintructiep','kd.maubhyt','kd.toathuoc','nt.toathuoc','nt.phieuthu',";
+            sql += "       'toathuoca5','khongintructiep','kd.maubhyt','kd.toathuoc','nt.toathuoc','nt.phieuthu',";
             sql += "       'ng.tenktvpbh','ng.tenktvpte','chukydt') ";
             cmd = new NpgsqlCommand(sql, conn);
             try
