@@ -32,6 +32,7 @@ namespace Admin.Tests
             Assert.Equal("Thêm dân tộc|[T1]Kinh", LastLog());
             rpt.rpt.DMDanToc = new DataAccessV2.DMDanToc { MaDanToc = "T2", TenDanToc = "Tày", ItNguoi = 1 };
             rpt.ThemDMDanToc();
+            Assert.Equal("Thêm dân tộc|[T2]Tày", LastLog());
 
             DataTable dt = rpt.GetDsDanToc();
             DataRow t2 = dt.Select("madantoc = 'T2'")[0];
