@@ -29,7 +29,7 @@ namespace OTH.Common
 
         public static string toPgVAR(this string value)
         {
-            return "'" + (value ?? "").Replace("'", "''") + "'::varchar";
+            return "'" + LibraryApp.PostgreSQLConvert.toSQL(value) + "'::varchar";
         }
     }
 
