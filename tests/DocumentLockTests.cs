@@ -103,11 +103,13 @@ namespace Admin.Tests
         public void MedicineDocumentsByKindLockUnlock()
         {
             Exec("INSERT INTO current.dmdonvi (madv, tendv, diachi, loaidv) VALUES ('KD', 'Khoa Dược', 'Tầng 1', 1)");
-            Exec("INSERT INTO current.dmloaixn VALUES ('ndt', 'Nhập hóa đơn'), ('xql', 'Xuất kho lẻ')");
+            Exec("INSERT INTO current.dmloaixn VALUES ('ndt', 'Nhập hóa đơn'), ('xql', 'Xuất kho lẻ'), ('xtt', 'Xuất tủ trực'), ('ntt', 'Tủ trực điều về')");
             Exec("INSERT INTO current.dmkhocp (khocp, diengiai, khocpc, loai, khoaduoc) VALUES ('KC', 'Kho chẵn', 'KCH', 1, 1)");
             Exec("INSERT INTO current.chungtu (madv, makh, sohd, ngayhd, thanhtien, taikhoan, loaixn, khochan, thangkt, namkt, dain, xoa) VALUES " +
                  "('KD', 'KD', 'HD1', '2020-04-15', 1000000, 'duoc1', 'ndt', 'KCH', '04', '2020', 0, 0), " +
-                 "('KD', 'KD', 'HD2', '2020-04-16', 20000, 'duoc1', 'xql', 'KLE', '04', '2020', 0, 0)");
+                 "('KD', 'KD', 'HD2', '2020-04-16', 20000, 'duoc1', 'xql', 'KLE', '04', '2020', 0, 0), " +
+                 "('KD', 'KD', 'TT1', '2020-04-17', 5000, 'duoc1', 'xtt', 'KLE', '04', '2020', 0, 0), " +
+                 "('KD', 'KD', 'TT2', '2020-04-18', 3000, 'duoc1', 'ntt', 'KLE', '04', '2020', 0, 0)");
             var rpt = NewRpt();
             var mk = rpt.rpt.MoKhoaCT;
             DaySpan(rpt, new DateTime(2020, 4, 1), new DateTime(2020, 4, 30));
@@ -124,6 +126,8 @@ namespace Admin.Tests
             mk.LoaiXN = MoKhoaCT.v_LoaiXN.XuatKhoLe;
             MonthSpan(rpt, new DateTime(2020, 3, 1), new DateTime(2020, 4, 30));
             Assert.Equal("HD2", rpt.MoKhoaCTMed().Rows[0]["sohd"]);
+            mk.LoaiXN = MoKhoaCT.v_LoaiXN.TuTrucDieuVe;
+            Assert.Equal("TT2", ((DataRow)Assert.Single(rpt.MoKhoaCTMed().Rows))["sohd"]);
 
             mk.LoaiXN = MoKhoaCT.v_LoaiXN.NhapHoaDon;
             rpt.SetMoKhoaCTMed(dt.Rows[0]);

@@ -68,6 +68,7 @@ namespace Admin.Tests
             Assert.Null(rpt.GetNgayBDOFThang("09", "2026"));
             Assert.True(rpt.TTKhoaThang("03/2026"));
             Assert.False(rpt.TTKhoaThang("04/2026"));
+            Assert.False(rpt.TTKhoaThang("05/2026"));
         }
 
         [Fact]

@@ -774,7 +774,7 @@ namespace DataAccessV2.AdaptersV2
 
             cmd = new NpgsqlCommand(sql, conn);
             cmd.Parameters.Add("thang", NpgsqlDbType.Varchar).Value = pThangNamKT;
-            return Convert.ToBoolean(cmd.ExecuteScalar()?.ToString() ?? "");
+            return Convert.ToBoolean(cmd.ExecuteScalar()?.ToString() ?? "false");
         }
         #endregion
 

@@ -53,7 +53,7 @@ namespace DataAccessV2
                         d = "   AND ct.loaixn IN ('xtt') ";
                         break;
                     case v_LoaiXN.TuTrucDieuVe:
-                        d = "   AND ct.loaixn IN ('xtt') ";
+                        d = "   AND ct.loaixn IN ('ntt') ";
                         break;
                     case v_LoaiXN.XuatKhoaPhong:
                         d = "   AND ct.loaixn IN ('xkp') ";
