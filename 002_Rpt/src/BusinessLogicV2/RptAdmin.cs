@@ -253,9 +253,9 @@ namespace BusinessLogicV2
             return objRptAdminAd.GetTenTinh(pMaTinh);
         }
 
-        public string GetTenXa(string pMaTinh)
+        public string GetTenXa(string pMaXa)
         {
-            return objRptAdminAd.GetTenXa(pMaTinh);
+            return objRptAdminAd.GetTenXa(pMaXa);
         }
 
         public string GetExistXa(string pMaHuyen)
@@ -829,14 +829,14 @@ namespace BusinessLogicV2
             objRptAdminAd.XoaDMNhomICD(objRptAdmin);
         }
 
-        public bool ExistMaNhomICD(string pMaSYT)
+        public bool ExistMaNhomICD(string pMaNhomICD)
         {
-            return objRptAdminAd.ExistMaNhomICD(pMaSYT);
+            return objRptAdminAd.ExistMaNhomICD(pMaNhomICD);
         }
 
-        public bool ExistPhanMucICD(string pMaSYT)
+        public bool ExistPhanMucICD(string pPhanMucICD)
         {
-            return objRptAdminAd.ExistPhanMucICD(pMaSYT);
+            return objRptAdminAd.ExistPhanMucICD(pPhanMucICD);
         }
 
         //Danh mục ICD
@@ -860,9 +860,9 @@ namespace BusinessLogicV2
             objRptAdminAd.XoaDMICD(objRptAdmin);
         }
 
-        public bool ExistMaICD(string pMaSYT)
+        public bool ExistMaICD(string pMaICD)
         {
-            return objRptAdminAd.ExistMaICD(pMaSYT);
+            return objRptAdminAd.ExistMaICD(pMaICD);
         }
 
         //Chọn ICD cho khoa

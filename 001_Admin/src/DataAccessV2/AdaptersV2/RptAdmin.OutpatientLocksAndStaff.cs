@@ -261,26 +261,26 @@ namespace DataAccessV2.AdaptersV2
         public void SetMoKhoaCTNTCC(IEntity entity, DataRow dr)
         {
             rptAdmin = (DataAccessV2.RptAdmin)entity;
-            string pTacvu = "";
-            string pNoiDung = "";
+            string sTacVu = "";
+            string sNoiDung = "";
 
             sql = "";
             sql += " UPDATE  current.chungtu ";
             if ((dr["dain"]?.ToString() ?? "").ToString().ToUpper() == "TRUE")
             {
                 sql += " SET       dain = 0 ";
-                pTacvu = "Mở khóa chứng từ ngoại trú";
+                sTacVu = "Mở khóa chứng từ ngoại trú";
             }
             else
             {
                 sql += " SET       dain = 1 ";
-                pTacvu = "Khóa chứng từ ngoại trú";
+                sTacVu = "Khóa chứng từ ngoại trú";
             }
-            pNoiDung = "";
-            pNoiDung = pNoiDung + " Bệnh nhân " + dr["hoten"]?.ToString()
+            sNoiDung = "";
+            sNoiDung = sNoiDung + " Bệnh nhân " + dr["hoten"]?.ToString()
                                                         + "(MaKB: " + dr["makb"]?.ToString()
                                                         + ". MaBN: " + dr["mabn"]?.ToString() + ")";
-            pNoiDung = pNoiDung + ". Số CT: " + dr["sohd"]?.ToString() + ". Tổng tiền: "
+            sNoiDung = sNoiDung + ". Số CT: " + dr["sohd"]?.ToString() + ". Tổng tiền: "
                                                     + Convert.ToDecimal(dr["thanhtien"]?.ToString() ?? "").ToString("###,###");
             sql += " WHERE     xoa = 0 ";
             sql += "   AND     thangkt = :thangkt";
@@ -310,8 +310,8 @@ namespace DataAccessV2.AdaptersV2
             cmd.Parameters.Add("khole", NpgsqlDbType.Varchar).Value = dr["khole"]?.ToString() ?? "";
             cmd.Parameters.Add("nk_taikhoan", NpgsqlDbType.Varchar).Value = rptAdmin.rptCondition.TaiKhoan ?? "";
             cmd.Parameters.Add("nk_tenmay", NpgsqlDbType.Varchar).Value = rptAdmin.rptCondition.TenMay ?? "";
-            cmd.Parameters.Add("nk_tacvu", NpgsqlDbType.Varchar).Value = pTacvu;
-            cmd.Parameters.Add("nk_noidung", NpgsqlDbType.Varchar).Value = pNoiDung;
+            cmd.Parameters.Add("nk_tacvu", NpgsqlDbType.Varchar).Value = sTacVu;
+            cmd.Parameters.Add("nk_noidung", NpgsqlDbType.Varchar).Value = sNoiDung;
 
             try
             {
@@ -329,23 +329,23 @@ namespace DataAccessV2.AdaptersV2
         public void SetMoKhoaPhieu01ONLYTuTruc(IEntity entity, DataRow dr)
         {
             rptAdmin = (DataAccessV2.RptAdmin)entity;
-            string pTacvu = "";
-            string pNoiDung = "";
+            string sTacVu = "";
+            string sNoiDung = "";
 
             sql = "";
             sql += " UPDATE  current.khambenh ";
             if ((dr["dain"]?.ToString() ?? "").ToString().ToUpper() == "TRUE")
             {
                 sql += " SET       dain = 0 ";
-                pTacvu = "Mở khóa Phiếu 01 - Chỉ có toa tủ trực";
+                sTacVu = "Mở khóa Phiếu 01 - Chỉ có toa tủ trực";
             }
             else
             {
                 sql += " SET       dain = 1 ";
-                pTacvu = "Khóa Phiếu 01 - Chỉ có toa tủ trực";
+                sTacVu = "Khóa Phiếu 01 - Chỉ có toa tủ trực";
             }
-            pNoiDung = "";
-            pNoiDung = pNoiDung + " Bệnh nhân " + dr["hoten"]?.ToString()
+            sNoiDung = "";
+            sNoiDung = sNoiDung + " Bệnh nhân " + dr["hoten"]?.ToString()
                                                         + " (MaKB: " + dr["makb"]?.ToString()
                                                         + ". MaBN: " + dr["mabn"]?.ToString() + ")";
 
@@ -376,8 +376,8 @@ namespace DataAccessV2.AdaptersV2
             cmd.Parameters.Add("makb", NpgsqlDbType.Varchar).Value = dr["makb"]?.ToString() ?? "";
             cmd.Parameters.Add("nk_taikhoan", NpgsqlDbType.Varchar).Value = rptAdmin.rptCondition.TaiKhoan ?? "";
             cmd.Parameters.Add("nk_tenmay", NpgsqlDbType.Varchar).Value = rptAdmin.rptCondition.TenMay ?? "";
-            cmd.Parameters.Add("nk_tacvu", NpgsqlDbType.Varchar).Value = pTacvu;
-            cmd.Parameters.Add("nk_noidung", NpgsqlDbType.Varchar).Value = pNoiDung;
+            cmd.Parameters.Add("nk_tacvu", NpgsqlDbType.Varchar).Value = sTacVu;
+            cmd.Parameters.Add("nk_noidung", NpgsqlDbType.Varchar).Value = sNoiDung;
 
             try
             {
@@ -440,7 +440,7 @@ namespace DataAccessV2.AdaptersV2
         public void CapNhatDMNhanVien(IEntity entity)
         {
             rptAdmin = (DataAccessV2.RptAdmin)entity;
-            string pNoiDung = "";
+            string sNoiDung = "";
 
             sql = " ";
             sql += " UPDATE        current.dmnhanvien ";
@@ -480,9 +480,9 @@ namespace DataAccessV2.AdaptersV2
                 sql += "  WHERE    upper(taikhoan) = upper(:taikhoanold) ";
             }
 
-            pNoiDung = "";
-            pNoiDung = pNoiDung + "Mã NV: " + rptAdmin.DMNhanVien.MaNV;
-            pNoiDung = pNoiDung + rptAdmin.DMNhanVien.NoiDungChinh;
+            sNoiDung = "";
+            sNoiDung = sNoiDung + "Mã NV: " + rptAdmin.DMNhanVien.MaNV;
+            sNoiDung = sNoiDung + rptAdmin.DMNhanVien.NoiDungChinh;
             sql += "; INSERT INTO current.nhatky ";
             sql += "           (taikhoan,ngaygio,tenmay,tacvu,module,noidung,hoadon) ";
             sql += " VALUES    ";
@@ -518,7 +518,7 @@ namespace DataAccessV2.AdaptersV2
             cmd.Parameters.Add("taikhoanold", NpgsqlDbType.Varchar).Value = rptAdmin.DMNhanVien.TaiKhoanChinh;
             cmd.Parameters.Add("nk_taikhoan", NpgsqlDbType.Varchar).Value = rptAdmin.rptCondition.TaiKhoan ?? "";
             cmd.Parameters.Add("nk_tenmay", NpgsqlDbType.Varchar).Value = rptAdmin.rptCondition.TenMay ?? "";
-            cmd.Parameters.Add("nk_noidung", NpgsqlDbType.Varchar).Value = pNoiDung;
+            cmd.Parameters.Add("nk_noidung", NpgsqlDbType.Varchar).Value = sNoiDung;
 
             try
             {

@@ -568,12 +568,12 @@ namespace DataAccessV2.AdaptersV2
             cmd.Parameters.Add("namkt", NpgsqlTypes.NpgsqlDbType.Varchar).Value
                 = pNamKT ?? "";
 
-            string dt = cmd.ExecuteScalar()?.ToString() ?? "";
+            string sNgayHD = cmd.ExecuteScalar()?.ToString() ?? "";
 
-            if (dt == "")
+            if (sNgayHD == "")
                 ReturnValue = null;
             else
-                ReturnValue = Convert.ToDateTime(dt);
+                ReturnValue = Convert.ToDateTime(sNgayHD);
 
             return ReturnValue;
         }
