@@ -112,11 +112,11 @@ namespace DataAccessV2
                     d += Ctrl.Other.GetDiff(_drChinh["matinh"]?.ToString() ?? "", _MaTinh, "Mã tỉnh");
                     d += Ctrl.Other.GetDiff(_drChinh["hang"]?.ToString() ?? "", _Hang, "Hạng BV");
                     d += Ctrl.Other.GetDiff(_drChinh["fax"]?.ToString() ?? "", _Fax, "Fax");
-                    d += Ctrl.Other.GetDiff(_drChinh["cobhyt"]?.ToString() ?? "", StrBHYT??"", "BHYT");
-                    d += Ctrl.Other.GetDiff(_drChinh["cochuyenvien"]?.ToString() ?? "", StrChuyenVien ?? "", "Chuyển viện");
-                    d += Ctrl.Other.GetDiff(StrTuyenCMKT(Ctrl.Number.ToDecimal(_drChinh["tuyencmkt"])), StrTuyenCMKT(_TuyenCMKT) ?? "", "Tuyến CMKT");
-                    d += Ctrl.Other.GetDiff(_drChinh["cocskcb"]?.ToString() ?? "", StrCSKCB ?? "", "Cơ sở KCB");
-                    d += Ctrl.Other.GetDiff(_drChinh["cocungtuyen"]?.ToString() ?? "", StrCungTuyen ?? "", "Cùng tuyến");
+                    d += Ctrl.Other.GetDiff(_drChinh["cobhyt"]?.ToString() ?? "", StrBHYT, "BHYT");
+                    d += Ctrl.Other.GetDiff(_drChinh["cochuyenvien"]?.ToString() ?? "", StrChuyenVien, "Chuyển viện");
+                    d += Ctrl.Other.GetDiff(StrTuyenCMKT(Ctrl.Number.ToDecimal(_drChinh["tuyencmkt"])), StrTuyenCMKT(_TuyenCMKT), "Tuyến CMKT");
+                    d += Ctrl.Other.GetDiff(_drChinh["cocskcb"]?.ToString() ?? "", StrCSKCB, "Cơ sở KCB");
+                    d += Ctrl.Other.GetDiff(_drChinh["cocungtuyen"]?.ToString() ?? "", StrCungTuyen, "Cùng tuyến");
                 }
                 return d;
             }

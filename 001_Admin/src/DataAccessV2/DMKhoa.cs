@@ -72,14 +72,14 @@ namespace DataAccessV2
                     d += Ctrl.Other.GetDiff(_drChinh["tendv"]?.ToString() ?? "", _TenDV, "Tên");
                     d += Ctrl.Other.GetDiff(_drChinh["diachi"]?.ToString() ?? "", _DiaChi, "Địa chỉ");
                     d += Ctrl.Other.GetDiff(_drChinh["dienthoai"]?.ToString() ?? "", _DienThoai, "Điện thoại");
-                    d += Ctrl.Other.GetDiff(GetStrKhoaDuoc(_drChinh["khoaduoc"]?.ToString() ?? ""), GetStrKhoaDuoc(_KhoaDuoc.ToString() ?? ""), "Loại đơn vị");
+                    d += Ctrl.Other.GetDiff(GetStrKhoaDuoc(_drChinh["khoaduoc"]?.ToString() ?? ""), GetStrKhoaDuoc(_KhoaDuoc.ToString()), "Loại đơn vị");
                     d += Ctrl.Other.GetDiff(GetStrDieuTri(_drChinh["dieutri"]?.ToString() ?? ""), GetStrDieuTri(_DieuTri ?? ""), "Điều trị");
                     d += Ctrl.Other.GetDiff(_drChinh["vietngan"]?.ToString() ?? "", _VietNgan ?? "", "Viết ngắn");
-                    d += Ctrl.Other.GetDiff(GetStrDieuTri(_drChinh["capcuu"]?.ToString() ?? ""), GetStrDieuTri(_CC.ToString() ?? ""), "Cấp cứu");
+                    d += Ctrl.Other.GetDiff(GetStrDieuTri(_drChinh["capcuu"]?.ToString() ?? ""), GetStrDieuTri(_CC.ToString()), "Cấp cứu");
                     d += Ctrl.Other.GetDiff(_drChinh["khocp"]?.ToString() ?? "", _KhoCP ?? "", "Kho CP");
-                    d += Ctrl.Other.GetDiff(GetStrDieuTri(_drChinh["khuvucdacbiet"]?.ToString() ?? ""), GetStrDieuTri(_KhuVucDacBiet.ToString() ?? ""), "Đặc biệt");
-                    d += Ctrl.Other.GetDiff(GetStrDieuTri(_drChinh["dichvu"]?.ToString() ?? ""), GetStrDieuTri(_DichVu.ToString() ?? ""), "Dịch vụ");
-                    d += Ctrl.Other.GetDiff(_drChinh["stt_hrm"]?.ToString() ?? "", _Stt_HRM.ToString() ?? "", "Số TT bảng lương");
+                    d += Ctrl.Other.GetDiff(GetStrDieuTri(_drChinh["khuvucdacbiet"]?.ToString() ?? ""), GetStrDieuTri(_KhuVucDacBiet.ToString()), "Đặc biệt");
+                    d += Ctrl.Other.GetDiff(GetStrDieuTri(_drChinh["dichvu"]?.ToString() ?? ""), GetStrDieuTri(_DichVu.ToString()), "Dịch vụ");
+                    d += Ctrl.Other.GetDiff(_drChinh["stt_hrm"]?.ToString() ?? "", _Stt_HRM.ToString(), "Số TT bảng lương");
                     d += Ctrl.Other.GetDiff(_drChinh["madvcha"]?.ToString() ?? "", _MaDVCha ?? "", "Mã đơn vị cha");
                     d += Ctrl.Other.GetDiff(_drChinh["ma_medisoft"]?.ToString() ?? "", _Ma_Medisoft ?? "", "Mã Medisoft");
                 }

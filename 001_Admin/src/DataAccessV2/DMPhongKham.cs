@@ -62,11 +62,11 @@ namespace DataAccessV2
                     d += Other.GetDiff(_drChinh["madv"]?.ToString() ?? "", _MaDV, "Mã đơn vị");
                     d += Other.GetDiff(_drChinh["tendv"]?.ToString() ?? "", _TenDV, "Tên đơn vị"); 
                     d += Other.GetDiff(_drChinh["tennoingoai"]?.ToString() ?? "", _TenNoiNgoai, "Loại phòng"); 
-                    d += Other.GetDiff(_drChinh["succhuant"]?.ToString() ?? "", _SucChuaNT.ToString() ?? "", "Sức chứa"); 
-                    d += Other.GetDiff(_drChinh["sophong"]?.ToString() ?? "", _SoPhong.ToString() ?? "", "Số phòng"); 
+                    d += Other.GetDiff(_drChinh["succhuant"]?.ToString() ?? "", _SucChuaNT.ToString(), "Sức chứa"); 
+                    d += Other.GetDiff(_drChinh["sophong"]?.ToString() ?? "", _SoPhong.ToString(), "Số phòng"); 
                     d += Other.GetDiff(_drChinh["bdichvu"]?.ToString() ?? "", _bDichVu ?? "", "Dịch vụ"); 
                     d += Other.GetDiff(_drChinh["bcapcuu"]?.ToString() ?? "", _bCapCuu ?? "", "Cấp cứu"); 
-                    d += Other.GetDiff(_drChinh["loaphat"]?.ToString() ?? "", _LoaPhat.ToString() ?? "", "Loa phát"); 
+                    d += Other.GetDiff(_drChinh["loaphat"]?.ToString() ?? "", _LoaPhat.ToString(), "Loa phát"); 
                     d += Other.GetDiff(_drChinh["bthannhantao"]?.ToString() ?? "", _bThanNhanTao ?? "", "Thận nhân tạo"); 
                 }
                 return d;

@@ -206,7 +206,7 @@ namespace DataAccessV2
                     strReturn += " VALUES    ";
                     strReturn += "           ('" + PostgreSQLConvert.toSQL(TaiKhoan) + "',current_timestamp,'" + PostgreSQLConvert.toSQL(TenMay) + "','" + PostgreSQLConvert.toSQL(TacVuNK) + "','1',";
                     strReturn += "            '" + PostgreSQLConvert.toSQL(NoiDungNK) + "', '') ";
-                    return strReturn ?? "";
+                    return strReturn;
                 }
                 else
                 {

@@ -171,8 +171,7 @@ namespace DataAccessV2.AdaptersV2
 
             if (dtnhom.Columns.Contains("manhom") && dtnguoidung.Columns.Contains("manhom"))
             {
-                DataRelation drelation;
-                drelation = new DataRelation("ChiTiet", ds.Tables["nhom"].Columns["manhom"], ds.Tables["nguoidung"].Columns["manhom"], false);
+                DataRelation drelation = new DataRelation("ChiTiet", ds.Tables["nhom"].Columns["manhom"], ds.Tables["nguoidung"].Columns["manhom"], false);
                 ds.Relations.Add(drelation);
             }
 
@@ -220,7 +219,7 @@ namespace DataAccessV2.AdaptersV2
 
             cmd = new NpgsqlCommand(sql, conn);
             cmd.Parameters.Add("manhom", NpgsqlDbType.Integer).Value = rptAdmin.PhanQuyenND.MaNhom;
-            cmd.Parameters.Add("tennhom", NpgsqlDbType.Varchar).Value = (object)rptAdmin.PhanQuyenND.TenNhom ?? "";
+            cmd.Parameters.Add("tennhom", NpgsqlDbType.Varchar).Value = rptAdmin.PhanQuyenND.TenNhom ?? "";
 
             da = new NpgsqlDataAdapter();
             da.SelectCommand = cmd;

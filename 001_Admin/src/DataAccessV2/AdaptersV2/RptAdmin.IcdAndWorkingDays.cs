@@ -144,7 +144,7 @@ namespace DataAccessV2.AdaptersV2
             sql += " select manhom from current.dmnhomicd where upper(manhom) = upper(:manhom) LIMIT 1 ";
 
             cmd = new NpgsqlCommand(sql, conn);
-            cmd.Parameters.Add("manhom", NpgsqlDbType.Varchar).Value = pMaNhomICD; ;
+            cmd.Parameters.Add("manhom", NpgsqlDbType.Varchar).Value = pMaNhomICD;
 
             if ((cmd.ExecuteScalar()?.ToString() ?? "") == "") return false;
             return true;
@@ -161,7 +161,7 @@ namespace DataAccessV2.AdaptersV2
             sql += " select maphan from current.dmphanicd where upper(maphan) = upper(:maphan) LIMIT 1 ";
 
             cmd = new NpgsqlCommand(sql, conn);
-            cmd.Parameters.Add("maphan", NpgsqlDbType.Varchar).Value = pPhanMucICD; ;
+            cmd.Parameters.Add("maphan", NpgsqlDbType.Varchar).Value = pPhanMucICD;
 
             if ((cmd.ExecuteScalar()?.ToString() ?? "") == "") return false;
             return true;
@@ -333,7 +333,7 @@ namespace DataAccessV2.AdaptersV2
             sql += " select maicd from current.dmicd where upper(maicd) = upper(:maicd) LIMIT 1 ";
 
             cmd = new NpgsqlCommand(sql, conn);
-            cmd.Parameters.Add("maicd", NpgsqlDbType.Varchar).Value = pMaICD; ;
+            cmd.Parameters.Add("maicd", NpgsqlDbType.Varchar).Value = pMaICD;
 
             if ((cmd.ExecuteScalar()?.ToString() ?? "") == "") return false;
             return true;

@@ -591,7 +591,7 @@ namespace DataAccessV2.AdaptersV2
             string sNoiDung = "";
             sql = "";
             sql += " UPDATE  current.chungtu ";
-            if ((dr["dain"]?.ToString() ?? "").ToString().ToUpper() == "TRUE")
+            if ((dr["dain"]?.ToString() ?? "").ToUpper() == "TRUE")
             {
                 sql += " SET       dain = 0 ";
                 sTrang = "Mở khóa chứng từ";

@@ -266,7 +266,7 @@ namespace DataAccessV2.AdaptersV2
 
             sql = "";
             sql += " UPDATE  current.chungtu ";
-            if ((dr["dain"]?.ToString() ?? "").ToString().ToUpper() == "TRUE")
+            if ((dr["dain"]?.ToString() ?? "").ToUpper() == "TRUE")
             {
                 sql += " SET       dain = 0 ";
                 sTacVu = "Mở khóa chứng từ ngoại trú";
@@ -334,7 +334,7 @@ namespace DataAccessV2.AdaptersV2
 
             sql = "";
             sql += " UPDATE  current.khambenh ";
-            if ((dr["dain"]?.ToString() ?? "").ToString().ToUpper() == "TRUE")
+            if ((dr["dain"]?.ToString() ?? "").ToUpper() == "TRUE")
             {
                 sql += " SET       dain = 0 ";
                 sTacVu = "Mở khóa Phiếu 01 - Chỉ có toa tủ trực";
@@ -353,7 +353,7 @@ namespace DataAccessV2.AdaptersV2
             sql += "   AND     mabn = :mabn ";
             sql += "   AND     makb = :makb; ";
             sql += " UPDATE current.chidinhcls ";
-            if ((dr["dain"]?.ToString() ?? "").ToString().ToUpper() == "TRUE")
+            if ((dr["dain"]?.ToString() ?? "").ToUpper() == "TRUE")
             {
                 sql += " SET   dain = 0 ";
             }

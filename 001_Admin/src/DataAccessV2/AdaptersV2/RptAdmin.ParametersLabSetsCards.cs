@@ -445,7 +445,7 @@ namespace DataAccessV2.AdaptersV2
             }
             catch (Exception ex)
             {
-                throw ex; ;
+                throw ex;
             }
         }
 

@@ -104,7 +104,7 @@ namespace DataAccessV2.AdaptersV2
         public void XoaDMDoiTuong(IEntity entity)
         {
             rptAdmin = (DataAccessV2.RptAdmin)entity;
-            trans = (NpgsqlTransaction)conn.BeginTransaction();
+            trans = conn.BeginTransaction();
             sql = " ";
             sql += " DELETE FROM   current.dmdoituong ";
             sql += " WHERE         madt = :madt; ";
@@ -139,7 +139,7 @@ namespace DataAccessV2.AdaptersV2
         private void DanhDauXoaDMDoiTuong(IEntity entity)
         {
             rptAdmin = (DataAccessV2.RptAdmin)entity;
-            trans = (NpgsqlTransaction)conn.BeginTransaction();
+            trans = conn.BeginTransaction();
             sql = " ";
             sql += " UPDATE   current.dmdoituong SET xoa = 1 ";
             sql += " WHERE         madt = :madt; ";
@@ -260,7 +260,7 @@ namespace DataAccessV2.AdaptersV2
         public void CapNhatDMDoiTuongKhoCP(IEntity entity)
         {
             rptAdmin = (DataAccessV2.RptAdmin)entity;
-            trans = (NpgsqlTransaction)conn.BeginTransaction();
+            trans = conn.BeginTransaction();
             sql = " ";
             sql += " DELETE FROM   current.dmdoituongkhocp ";
             sql += " WHERE         madt = :madt; ";
@@ -366,7 +366,7 @@ namespace DataAccessV2.AdaptersV2
             sql += "               (macc, tencc, madt, ptthu, tienthu, moi, maql, uutien, vanchuyen, pthotro, sotltt_ktc, macdinh, songay, ptngansach,{0},{1}) ".toVFormat(O2.OfName(currentObj.dmchucai, x => x.thatthuchenhlech), O2.OfName(currentObj.dmchucai, x => x.ngaygiahan));
             sql += " VALUES        (:macc, :tencc, :madt, :ptthu, :tienthu, :moi, :maql, :uutien, :vanchuyen, :pthotro, :sotltt_ktc, :macdinh, :songay, :ptngansach,:{0},:{1}) ".toVFormat(O2.OfName(currentObj.dmchucai, x => x.thatthuchenhlech), O2.OfName(currentObj.dmchucai, x => x.ngaygiahan));
             rptAdmin.rptCondition.TacVuNK = "Thêm danh mục chữ cái";
-            rptAdmin.rptCondition.NoiDungNK = "Tên chữ cái [" + rptAdmin.DMChuCai.MaCC + "] " + rptAdmin.DMChuCai.TenCC; ;
+            rptAdmin.rptCondition.NoiDungNK = "Tên chữ cái [" + rptAdmin.DMChuCai.MaCC + "] " + rptAdmin.DMChuCai.TenCC;
             rptAdmin.rptCondition.NoiDungNK += ". " + rptAdmin.DMChuCai.StrTheMoi;
             rptAdmin.rptCondition.NoiDungNK += ". Mã quyền lợi [" + rptAdmin.DMChuCai.MaQL + "]";
             sql += rptAdmin.rptCondition.GetSQLNhatKy;

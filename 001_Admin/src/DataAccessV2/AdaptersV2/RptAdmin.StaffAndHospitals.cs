@@ -155,7 +155,7 @@ namespace DataAccessV2.AdaptersV2
             String Result = r == null ? "" : r.ToString();
             try
             {
-                Result = (Convert.ToInt32(Result) + 1).ToString() == null ? "" : (Convert.ToInt32(Result) + 1).ToString();
+                Result = (Convert.ToInt32(Result) + 1).ToString();
             }
             catch
             {

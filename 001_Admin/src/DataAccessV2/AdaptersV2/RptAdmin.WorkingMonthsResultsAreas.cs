@@ -269,7 +269,7 @@ namespace DataAccessV2.AdaptersV2
         {
             bool DaKhoa = Convert.ToBoolean(dr["dakhoa"]);
             DateTime Ngay = Convert.ToDateTime(dr["ngay"]);
-            string Thang = (dr["thangnam"]).ToString();
+            string Thang = dr["thangnam"].ToString();
 
             sql = "";
             sql += " UPDATE        current.ngaylv ";
@@ -498,7 +498,7 @@ namespace DataAccessV2.AdaptersV2
         public DataTable GetLogo()
         {
             sql = "";
-            sql = " SELECT anh FROM current.system WHERE tents = 'logo'";
+            sql += " SELECT anh FROM current.system WHERE tents = 'logo'";
 
             cmd = new NpgsqlCommand(sql, conn);
             da = new NpgsqlDataAdapter();
@@ -549,7 +549,6 @@ namespace DataAccessV2.AdaptersV2
         public DateTime? MaxDatePSHDXN(string pNamKT, string pThangKT)
         {
             DateTime? ReturnValue;
-            ReturnValue = null;
 
             sql = "";
             sql += " SELECT    ngayhd ";
