@@ -80,8 +80,8 @@ namespace DataAccessV2.AdaptersV2
 			sql += @"  ";
 
 			cmd = new NpgsqlCommand(sql, conn);
-			cmd.Parameters.Add(new NpgsqlParameter("thangkt", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = Convert.ToString(rptAdmin.rptCondition.ThangKT) ?? "";
-			cmd.Parameters.Add(new NpgsqlParameter("namkt", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = Convert.ToString(rptAdmin.rptCondition.NamKT) ?? "";
+			cmd.Parameters.Add(new NpgsqlParameter("thangkt", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = rptAdmin.rptCondition.ThangKT ?? "";
+			cmd.Parameters.Add(new NpgsqlParameter("namkt", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = rptAdmin.rptCondition.NamKT ?? "";
 
 			da = new NpgsqlDataAdapter();
 			da.SelectCommand = cmd;
@@ -384,8 +384,8 @@ namespace DataAccessV2.AdaptersV2
             cmd.Parameters.Add(new NpgsqlParameter("loai", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = dr["loaixn"]?.ToString() ?? "";
             cmd.Parameters.Add(new NpgsqlParameter("thangkt", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = dr["thangkt"]?.ToString() ?? "";
             cmd.Parameters.Add(new NpgsqlParameter("namkt", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = dr["namkt"]?.ToString() ?? "";
-            cmd.Parameters.Add(new NpgsqlParameter("taikhoan", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = Convert.ToString(rptAdmin.rptCondition.TaiKhoan) ?? "";
-            cmd.Parameters.Add(new NpgsqlParameter("tenmay", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = Convert.ToString(rptAdmin.rptCondition.TenMay) ?? "";
+            cmd.Parameters.Add(new NpgsqlParameter("taikhoan", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = rptAdmin.rptCondition.TaiKhoan ?? "";
+            cmd.Parameters.Add(new NpgsqlParameter("tenmay", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = rptAdmin.rptCondition.TenMay ?? "";
             cmd.Parameters.Add(new NpgsqlParameter("tacvu", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = sTrang;
             cmd.Parameters.Add(new NpgsqlParameter("noidung", NpgsqlTypes.NpgsqlDbType.Text)).Value = sNoiDung;
 
@@ -472,8 +472,8 @@ namespace DataAccessV2.AdaptersV2
             }
             cmd.Parameters.Add(new NpgsqlParameter("thangkt", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = dr["thangkt"]?.ToString() ?? "";
             cmd.Parameters.Add(new NpgsqlParameter("namkt", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = dr["namkt"]?.ToString() ?? "";
-            cmd.Parameters.Add(new NpgsqlParameter("taikhoan", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = Convert.ToString(rptAdmin.rptCondition.TaiKhoan) ?? "";
-            cmd.Parameters.Add(new NpgsqlParameter("tenmay", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = Convert.ToString(rptAdmin.rptCondition.TenMay) ?? "";
+            cmd.Parameters.Add(new NpgsqlParameter("taikhoan", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = rptAdmin.rptCondition.TaiKhoan ?? "";
+            cmd.Parameters.Add(new NpgsqlParameter("tenmay", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = rptAdmin.rptCondition.TenMay ?? "";
             cmd.Parameters.Add(new NpgsqlParameter("tacvu", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = sTrang;
             cmd.Parameters.Add(new NpgsqlParameter("noidung", NpgsqlTypes.NpgsqlDbType.Text)).Value = sNoiDung;
 
@@ -640,8 +640,8 @@ namespace DataAccessV2.AdaptersV2
             cmd.Parameters.Add(new NpgsqlParameter("makh", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = dr["makh"]?.ToString() ?? "";
             cmd.Parameters.Add(new NpgsqlParameter("loaixn", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = dr["loaixn"]?.ToString() ?? "";
             cmd.Parameters.Add(new NpgsqlParameter("hoadon", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = dr["sohd"]?.ToString() ?? "";
-            cmd.Parameters.Add(new NpgsqlParameter("taikhoan", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = Convert.ToString(rptAdmin.rptCondition.TaiKhoan) ?? "";
-            cmd.Parameters.Add(new NpgsqlParameter("tenmay", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = Convert.ToString(rptAdmin.rptCondition.TenMay) ?? "";
+            cmd.Parameters.Add(new NpgsqlParameter("taikhoan", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = rptAdmin.rptCondition.TaiKhoan ?? "";
+            cmd.Parameters.Add(new NpgsqlParameter("tenmay", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = rptAdmin.rptCondition.TenMay ?? "";
             cmd.Parameters.Add(new NpgsqlParameter("tacvu", NpgsqlTypes.NpgsqlDbType.Varchar)).Value = sTrang;
             cmd.Parameters.Add(new NpgsqlParameter("noidung", NpgsqlTypes.NpgsqlDbType.Text)).Value = sNoiDung;
 

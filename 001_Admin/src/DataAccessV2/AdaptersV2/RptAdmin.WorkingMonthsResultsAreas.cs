@@ -112,7 +112,7 @@ namespace DataAccessV2.AdaptersV2
             cmd = new NpgsqlCommand(sql, conn);
 
             cmd.Parameters.Add("namkt", NpgsqlTypes.NpgsqlDbType.Varchar).Value
-                = Convert.ToString(rptAdmin.ThangLV.ConditionNamKT) ?? "";
+                = rptAdmin.ThangLV.ConditionNamKT ?? "";
 
             da = new NpgsqlDataAdapter();
 
@@ -210,7 +210,7 @@ namespace DataAccessV2.AdaptersV2
             cmd = new NpgsqlCommand(sql, conn);
 
             cmd.Parameters.Add("namkt", NpgsqlTypes.NpgsqlDbType.Varchar).Value
-                = Convert.ToString(rptAdmin.ThangLV.ConditionNamKT) ?? "";
+                = rptAdmin.ThangLV.ConditionNamKT ?? "";
 
             da = new NpgsqlDataAdapter();
 
