@@ -85,6 +85,7 @@ namespace Admin.Tests
             Assert.Equal("Cập nhật kho cấp phát đối tượng|Đối tượng [Thu phí]: \n- Thêm: [K3]Kho lẻ 3(Ngoại trú: True. Nội trú: False)" +
                          "\n- Xóa: [K1]Kho lẻ 1(Ngoại trú: True. Nội trú: False) " +
                          "\n- Chỉnh: [K2]Kho lẻ 2(Ngoại trú: True->False. Nội trú: True->True)", LastLog());
+            Assert.Equal(LastLog(), "Cập nhật kho cấp phát đối tượng|" + dt.NoiDungChinhKhoCP);
         }
 
         [Fact]

@@ -63,8 +63,10 @@ namespace Admin.Tests
             Assert.Equal("", condition.GetSQLNhatKy);
             condition.TacVuNK = "Thử";
             condition.NoiDungNK = "Nguyễn Văn O'Brien";
+            condition.HoaDonNK = "HD9";
             Exec(condition.GetSQLNhatKy.TrimStart(';'));
             Assert.Equal("Thử|Nguyễn Văn O'Brien", LastLog());
+            Assert.Equal("HD9", Scalar("SELECT hoadon FROM current.nhatky ORDER BY ngaygio DESC LIMIT 1"));
         }
     }
 }

@@ -164,6 +164,7 @@ namespace Admin.Tests
             Assert.Equal(0m, Scalar("SELECT dain FROM current.chungtu WHERE sohd = 'TT1'"));
 
             Assert.False(rpt.CheckInPhieu01("BN8", "KB8"));
+            Assert.False(rpt.CheckInPhieu01("BN0", "KB0"));
             row = rpt.MoKhoaPhieu01ONLYTuTruc().Select("mabn = 'BN8'")[0];
             Assert.Equal("35 ", row["tuoi"]);
             Assert.Equal(false, row["dain"]);

@@ -108,6 +108,7 @@ namespace Admin.Tests
             picked = rpt.GetChonDMICDDaChon();
             Assert.Equal(new object[] { "A01", "A02" }, new[] { picked.Rows[0]["maicd"], picked.Rows[1]["maicd"] });
             Assert.Equal("Chọn ICD cho khoa|Đơn vị [Khoa Truyền nhiễm]: \n- Thêm ICD: A02\n- Xóa ICD: A00", LastLog());
+            Assert.Equal(LastLog(), "Chọn ICD cho khoa|" + chon.NoiDungChinhAddMAICD);
             chon.ConditionMaPhong = "PT1";
             Assert.Empty(rpt.GetChonDMICDDaChon().Rows);
         }
@@ -127,9 +128,10 @@ namespace Admin.Tests
             foreach (string c in new[] { "maicd", "tenviet", "tenanh", "tenrieng", "stt" }) chon.dtCapNhat.Columns.Add(c);
             chon.dtCapNhat.Rows.Add("A00", "Bệnh tả", "Cholera", "", "1");
             chon.dtCapNhat.Rows.Add("A01", "Thương hàn", "Typhoid", "", "2");
-            chon.htChinh = new Hashtable { { "A02", "" } };
+            chon.htChinh = new Hashtable { { "A02", "" }, { "A00", "" } };
             rpt.CatNhatChonICDBacSi();
-            Assert.Equal("Chọn ICD cho bác sĩ|Bác sĩ [Lê Lan]: \n- Thêm ICD: A00,A01\n- Xóa ICD: A02", LastLog());
+            Assert.Equal("Chọn ICD cho bác sĩ|Bác sĩ [Lê Lan]: \n- Thêm ICD: A01\n- Xóa ICD: A02", LastLog());
+            Assert.Equal(LastLog(), "Chọn ICD cho bác sĩ|" + chon.NoiDungChinhAddMAICD);
 
             DataTable picked = rpt.GetChonDMICDBSDaChon();
             Assert.Equal("A00", picked.Rows[0]["maicd"]);

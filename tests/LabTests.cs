@@ -119,7 +119,9 @@ namespace Admin.Tests
             bo.MaBo = "B1"; bo.TenBo = "Bộ tổng quát";
             bo.dtData = new DataTable();
             bo.dtData.Columns.Add("macls"); bo.dtData.Columns.Add("thutu"); bo.dtData.Columns.Add("soluong");
-            bo.dtData.Rows.Add("CLS1", "1", "1");
+            bo.dtData.Rows.Add("CLS1", "1", null);
+            Assert.ThrowsAny<System.Exception>(() => rpt.ThemChiTietBoCLS());
+            bo.dtData.Rows[0]["soluong"] = "1";
             bo.dtData.Rows.Add("CLS2", "2", "3");
             rpt.ThemChiTietBoCLS();
             DataTable ct = rpt.GetChiTietBoCLS();

@@ -170,9 +170,11 @@ namespace Admin.Tests
             Assert.Equal("Cập nhật nhóm người dùng|Tên nhóm [3] Thu phí", LastLog());
 
             Exec("INSERT INTO current.psndnhom VALUES ('x', 3)");
+            Exec("INSERT INTO current.psquyennhom (manhom, chucnang, xem) VALUES (3, 'VP', true)");
             rpt.XoaDMNhomND();
             Assert.Equal("", rpt.GetTenNhomND(3));
             Assert.Equal(0L, Scalar("SELECT count(*) FROM current.psndnhom WHERE manhom = 3"));
+            Assert.Equal(0L, Scalar("SELECT count(*) FROM current.psquyennhom WHERE manhom = 3"));
             Assert.Equal("Xóa nhóm người dùng|Tên nhóm [3] Thu phí", LastLog());
         }
 
@@ -207,9 +209,10 @@ namespace Admin.Tests
             tk.Rows.Add("kt1");
             tk.Rows.Add("kt2");
             pq.dtCapNhat = tk;
-            pq.htChinh = new Hashtable { { "cu", "" } };
+            pq.htChinh = new Hashtable { { "cu", "" }, { "kt1", "" } };
             rpt.CatNhatPhanQuyenNDAddTK();
-            Assert.Equal("Đăng ký người dùng vào nhóm|Nhóm [Kế toán]: \n- Thêm tài khoản: kt1,kt2\n- Xóa tài khoản: cu", LastLog());
+            Assert.Equal("Đăng ký người dùng vào nhóm|Nhóm [Kế toán]: \n- Thêm tài khoản: kt2\n- Xóa tài khoản: cu", LastLog());
+            Assert.Equal(LastLog(), "Đăng ký người dùng vào nhóm|" + pq.NoiDungChinhAddTK);
             DataTable tkNhom = rpt.GetDsTaiKhoanNhom();
             Assert.Equal(new[] { "kt1", "kt2" }, new[] { tkNhom.Rows[0]["taikhoan"], tkNhom.Rows[1]["taikhoan"] });
             Assert.Equal("Khoa Nội", tkNhom.Rows[0]["tendv"]);

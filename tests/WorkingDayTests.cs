@@ -139,7 +139,7 @@ namespace Admin.Tests
             Assert.Equal(new object[] { "11/2027", "12/2027" }, new[] { months.Rows[0]["thangnam"], months.Rows[1]["thangnam"] });
             adapter.CatNhatKhoaThangLV(months.Rows[1]);
             Assert.True(rpt.TTKhoaThang("12/2027"));
-            Assert.Equal("KHÓA ngày làm việc|Tháng [12/2027]", LastLog());
+            Assert.Equal("KHÓA tháng làm việc|Tháng [12/2027]", LastLog());
             Assert.Equal(true, Scalar("SELECT dakhoa FROM current.ngaylv WHERE thang = '12/2027'"));
             adapter.CatNhatKhoaThangLV(adapter.GetThangKT(entity).Rows[1]);
             Assert.False(rpt.TTKhoaThang("12/2027"));

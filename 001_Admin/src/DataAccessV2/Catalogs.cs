@@ -143,6 +143,7 @@ namespace DataAccessV2
 				string Noidung = "";
 				string NoidungThem = "";
 				string NoidungXoa = "";
+				Hashtable htConLai = (Hashtable)_htChinh.Clone();
 
 				//Check in table capnhat
 				if (_dtCapNhat != null && _dtCapNhat.Rows.Count > 0)
@@ -152,9 +153,9 @@ namespace DataAccessV2
 					for (int i = 0; i < _dtCapNhat.Rows.Count; i++)
 					{
 						MaIcd = _dtCapNhat.Rows[i]["maicd"].ToString();
-						if (_htChinh.Contains(MaIcd))
+						if (htConLai.Contains(MaIcd))
 						{
-							_htChinh.Remove(MaIcd); //Remove Existing row allowcheck want delete
+							htConLai.Remove(MaIcd); //Remove Existing row allowcheck want delete
 						}
 						else
 						{
@@ -163,9 +164,9 @@ namespace DataAccessV2
 					}
 				}
 
-				if (_htChinh.Count > 0)
+				if (htConLai.Count > 0)
 				{
-					foreach (DictionaryEntry de in _htChinh)
+					foreach (DictionaryEntry de in htConLai)
 					{
 						NoidungXoa = NoidungXoa + de.Key.ToString() + ",";
 					}
@@ -319,6 +320,7 @@ namespace DataAccessV2
 				string Noidung = "";
 				string NoidungThem = "";
 				string NoidungXoa = "";
+				Hashtable htConLai = (Hashtable)_htChinh.Clone();
 
 				//Check in table capnhat
 				if (_dtCapNhat != null && _dtCapNhat.Rows.Count > 0)
@@ -328,9 +330,9 @@ namespace DataAccessV2
 					for (int i = 0; i < _dtCapNhat.Rows.Count; i++)
 					{
 						MaIcd = _dtCapNhat.Rows[i]["maicd"].ToString();
-						if (_htChinh.Contains(MaIcd))
+						if (htConLai.Contains(MaIcd))
 						{
-							_htChinh.Remove(MaIcd); //Remove Existing row allowcheck want delete
+							htConLai.Remove(MaIcd); //Remove Existing row allowcheck want delete
 						}
 						else
 						{
@@ -339,9 +341,9 @@ namespace DataAccessV2
 					}
 				}
 
-				if (_htChinh.Count > 0)
+				if (htConLai.Count > 0)
 				{
-					foreach (DictionaryEntry de in _htChinh)
+					foreach (DictionaryEntry de in htConLai)
 					{
 						NoidungXoa = NoidungXoa + de.Key.ToString() + ",";
 					}

@@ -89,6 +89,7 @@ namespace DataAccessV2
             {
                 string d = "";
                 string them = "", xoa = "", chinh = "";
+                Hashtable htConLai = (Hashtable)_htChinh.Clone();
                 if (_dtCapNhat != null && _dtCapNhat.Rows.Count > 0)
                 {
                     string a = "";
@@ -96,22 +97,22 @@ namespace DataAccessV2
                     {
                         a = "[" + _dtCapNhat.Rows[i]["khocp"]?.ToString()  + "]" + _dtCapNhat.Rows[i]["diengiai"]?.ToString()  +
                             "(Ngoại trú: " + _dtCapNhat.Rows[i]["ngoaitru"]?.ToString()  + ". Nội trú: " + _dtCapNhat.Rows[i]["noitru"]?.ToString()  + ")";
-                        if (_htChinh.Contains(_dtCapNhat.Rows[i]["khocp"]?.ToString()  ?? ""))
+                        if (htConLai.Contains(_dtCapNhat.Rows[i]["khocp"]?.ToString()  ?? ""))
                         {
-                            string aa = (_htChinh[_dtCapNhat.Rows[i]["khocp"]?.ToString()  ?? ""]?.ToString()  ?? "").Replace("._.", "/");
+                            string aa = (htConLai[_dtCapNhat.Rows[i]["khocp"]?.ToString()  ?? ""]?.ToString()  ?? "").Replace("._.", "/");
                             if ((aa.Split('/')[1] ?? "").ToLower() != (_dtCapNhat.Rows[i]["ngoaitru"]?.ToString()  ?? "").ToLower() || (aa.Split('/')[2] ?? "").ToLower() != (_dtCapNhat.Rows[i]["noitru"]?.ToString()  ?? "").ToLower())
                             {
                                 chinh += "[" + _dtCapNhat.Rows[i]["khocp"]?.ToString()  + "]" + _dtCapNhat.Rows[i]["diengiai"]?.ToString()  +
                                    "(Ngoại trú: " + aa.Split('/')[1] + "->" + _dtCapNhat.Rows[i]["ngoaitru"]?.ToString()  + ". Nội trú: " + aa.Split('/')[2] + "->" + _dtCapNhat.Rows[i]["noitru"]?.ToString()  + "),";
                             }
-                            _htChinh.Remove(_dtCapNhat.Rows[i]["khocp"]?.ToString()  ?? "");
+                            htConLai.Remove(_dtCapNhat.Rows[i]["khocp"]?.ToString()  ?? "");
                         }
                         else { them += a + ","; }
                     }
                 }
-                if (_htChinh.Count > 0)
+                if (htConLai.Count > 0)
                 {
-                    foreach (DictionaryEntry item in _htChinh)
+                    foreach (DictionaryEntry item in htConLai)
                     {
                         string a = item.Value.ToString().Replace("._.", "/");
                         xoa += "[" + item.Key?.ToString()  + "]" + a.Split('/')[0] + "(Ngoại trú: " + a.Split('/')[1] + ". Nội trú: " + a.Split('/')[2] + ") ,";

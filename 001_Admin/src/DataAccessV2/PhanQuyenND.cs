@@ -93,20 +93,21 @@ namespace DataAccessV2
             {
                 string d = "";
                 string them = "", xoa = "";
+                Hashtable htConLai = (Hashtable)_htChinh.Clone();
                 if (_dtCapNhat != null && _dtCapNhat.Rows.Count > 0)
                 {
                     string a = "";
                     for (int i = 0; i < _dtCapNhat.Rows.Count; i++)
                     {
                         a =  _dtCapNhat.Rows[i]["taikhoan"]?.ToString()  ?? "";
-                        if (_htChinh.Contains(a) )
-                        { _htChinh.Remove(a); }
+                        if (htConLai.Contains(a) )
+                        { htConLai.Remove(a); }
                         else { them += a + ","; }
                     }
                 }
-                if (_htChinh.Count > 0)
+                if (htConLai.Count > 0)
                 {
-                    foreach (DictionaryEntry item in _htChinh)
+                    foreach (DictionaryEntry item in htConLai)
                     {
                         xoa += item.Key?.ToString()   + ",";
                     }

@@ -205,7 +205,7 @@ namespace DataAccessV2
                     strReturn += "           (taikhoan, ngaygio, tenmay, tacvu, module, noidung, hoadon) ";
                     strReturn += " VALUES    ";
                     strReturn += "           ('" + PostgreSQLConvert.toSQL(TaiKhoan) + "',current_timestamp,'" + PostgreSQLConvert.toSQL(TenMay) + "','" + PostgreSQLConvert.toSQL(TacVuNK) + "','1',";
-                    strReturn += "            '" + PostgreSQLConvert.toSQL(NoiDungNK) + "', '') ";
+                    strReturn += "            '" + PostgreSQLConvert.toSQL(NoiDungNK) + "', '" + PostgreSQLConvert.toSQL(HoaDonNK) + "') ";
                     return strReturn;
                 }
                 else

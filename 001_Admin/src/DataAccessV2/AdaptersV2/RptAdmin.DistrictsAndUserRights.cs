@@ -577,6 +577,8 @@ namespace DataAccessV2.AdaptersV2
             sql += " WHERE         manhom = :manhom; ";
             sql += " DELETE FROM   current.psndnhom  ";
             sql += " WHERE         manhom = :manhom; ";
+            sql += " DELETE FROM   current.psquyennhom  ";
+            sql += " WHERE         manhom = :manhom; ";
 
             rptAdmin.rptCondition.TacVuNK = "Xóa nhóm người dùng";
             rptAdmin.rptCondition.NoiDungNK = "Tên nhóm [" + rptAdmin.PhanQuyenND.MaNhom.ToString() + "] " + rptAdmin.PhanQuyenND.TenNhom;

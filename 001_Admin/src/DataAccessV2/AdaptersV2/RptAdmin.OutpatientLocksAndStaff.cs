@@ -167,7 +167,7 @@ namespace DataAccessV2.AdaptersV2
         public Boolean CheckInPhieu01(string pMaBN, string pMaKB)
         {
             sql = "";
-            sql += " SELECT    MAX(kb.dain) ";
+            sql += " SELECT    COALESCE(MAX(kb.dain),0) ";
             sql += " FROM      current.khambenh AS kb ";
             sql += " WHERE         kb.mabn = :mabn ";
             sql += "       AND     kb.makb = :makb ";

@@ -318,7 +318,6 @@ namespace DataAccessV2.AdaptersV2
             rptAdmin = (DataAccessV2.RptAdmin)entity;
             if (rptAdmin.CTBoCLS.dtData != null && rptAdmin.CTBoCLS.dtData.Rows.Count > 0)
             {
-                trans = conn.BeginTransaction();
                 sql = " ";
                 sql += " DELETE FROM   current.bocls ";
                 sql += " WHERE         mabo = :mabo; ";
@@ -333,7 +332,6 @@ namespace DataAccessV2.AdaptersV2
                 rptAdmin.rptCondition.NoiDungNK = "Bộ CLS " + rptAdmin.CTBoCLS.TenBo + " [" + rptAdmin.CTBoCLS.MaBo + "] ";
                 sql += rptAdmin.rptCondition.GetSQLNhatKy;
                 cmd = new NpgsqlCommand(sql, conn);
-                cmd.Transaction = trans;
                 cmd.Parameters.Add("mabo", NpgsqlDbType.Varchar).Value = rptAdmin.CTBoCLS.MaBo;
                 index = 0;
                 foreach (DataRow dr in rptAdmin.CTBoCLS.dtData.Rows)
@@ -343,6 +341,8 @@ namespace DataAccessV2.AdaptersV2
                     cmd.Parameters.Add("soluong" + index, NpgsqlDbType.Numeric).Value = Convert.ToDecimal(dr["soluong"]);
                     index++;
                 }
+                trans = conn.BeginTransaction();
+                cmd.Transaction = trans;
                 try
                 {
                     cmd.ExecuteScalar();

@@ -153,7 +153,7 @@ namespace DataAccessV2.AdaptersV2
             if (DaKhoa == true)
                 rptAdmin.rptCondition.TacVuNK = "MỞ KHÓA tháng làm việc";
             else
-                rptAdmin.rptCondition.TacVuNK = "KHÓA ngày làm việc";
+                rptAdmin.rptCondition.TacVuNK = "KHÓA tháng làm việc";
 
             rptAdmin.rptCondition.NoiDungNK = "Tháng [" + dr["thangnam"] + "]";
 
